@@ -1,0 +1,7 @@
+public enum PluginEvent
+{
+	Init,
+	Pause,
+	Resume,
+	Terminate,
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Countly analytics SDK: keeps the events posted to it and prints them. It sends
+// nothing over the network.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Countly
+{
+	private static Countly instance;
+	private readonly List<CountlyEvent> events = new List<CountlyEvent>();
+
+	public static Countly Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = new Countly();
+			}
+			return instance;
+		}
+	}
+
+	public void Init(string serverUrl, string appKey, string appVersion)
+	{
+		Debug.Log("Countly: init " + appKey + " " + appVersion);
+	}
+
+	public void PostEvent(CountlyEvent e)
+	{
+		events.Add(e);
+		Debug.Log("Countly: event " + e.Key + " x" + e.Count + " " + string.Join(", ", e.Segmentation.Select(s => s.Key + "=" + s.Value)));
+	}
+}
