@@ -26,7 +26,17 @@ static class PlayerRun
 		return output;
 	}
 
+	public static string Before(this string output, string text)
+	{
+		return output.Substring(0, output.IndexOf(text));
+	}
+
 	// The lines printed after the first line that holds the given text.
+	public static string NullIfEmpty(this string s)
+	{
+		return s.Length == 0 ? null : s;
+	}
+
 	public static string After(this string output, string text)
 	{
 		return output.Substring(output.IndexOf(text) + text.Length);
