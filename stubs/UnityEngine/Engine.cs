@@ -49,6 +49,7 @@ namespace UnityEngine
 		{
 			Time.deltaTime = FrameTime;
 			Time.time += FrameTime;
+			List<Coroutine> running = coroutines.ToList();
 			List<Action> messages = posted.ToList();
 			posted.Clear();
 			messages.ForEach(m => m());
@@ -72,7 +73,7 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll(c => c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy);
-			coroutines.ToList().ForEach(c => c.Step());
+			running.Where(coroutines.Contains).ToList().ForEach(c => c.Step());
 			Live<Animator>().ForEach(a => a.Step(FrameTime));
 			Live<Animation>().ForEach(a => a.Step(FrameTime));
 			Live<AudioSource>().ForEach(a => a.Step(FrameTime));
@@ -257,8 +258,6 @@ namespace UnityEngine
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
-		Ended,
 	}
 
 	public static class Debug
@@ -294,7 +293,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork,
 	}
 
