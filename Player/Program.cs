@@ -27,12 +27,12 @@ public static class Program
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0] == "quit")
+			if (w.Length == 0)
 			{
-				if (w.Length == 0)
-				{
-					continue;
-				}
+				continue;
+			}
+			if (w[0] == "quit")
+			{
 				break;
 			}
 			Console.WriteLine("> " + line.Trim());
@@ -152,8 +152,8 @@ public static class Program
 		{
 			PropertyInfo property = c.GetType().GetProperty(member);
 			FieldInfo field = c.GetType().GetField(member);
-			property?.SetValue(c, parts[1]);
-			field?.SetValue(c, parts[1]);
+			property?.SetValue(c, Convert.ChangeType(parts[1], property.PropertyType, CultureInfo.InvariantCulture));
+			field?.SetValue(c, Convert.ChangeType(parts[1], field.FieldType, CultureInfo.InvariantCulture));
 		}
 	}
 

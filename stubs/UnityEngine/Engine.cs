@@ -38,9 +38,9 @@ namespace UnityEngine
 			loading = false;
 			foreach (GameObject go in objects.ToList())
 			{
-				foreach (Component c in go.components.ToList())
+				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().Where(b => !b.awoken).ToList())
 				{
-					Toggle(c, false);
+					Toggle(b, false);
 				}
 			}
 		}
