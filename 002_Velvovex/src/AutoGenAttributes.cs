@@ -6,21 +6,8 @@ using System;
 [AttributeUsage(AttributeTargets.Class)]
 public class AutoGenContainerAttribute : Attribute
 {
-	public string Name
-	{
-		get;
-		private set;
-	}
-	public string Description
-	{
-		get;
-		private set;
-	}
-
 	public AutoGenContainerAttribute(string name, string description)
 	{
-		Name = name;
-		Description = description;
 	}
 }
 
@@ -30,20 +17,7 @@ public class AutoGenContainerAttribute : Attribute
 [AttributeUsage(AttributeTargets.Property)]
 public class AutoGenValueAttribute : Attribute
 {
-	public string Key
-	{
-		get;
-		private set;
-	}
-	public string Description
-	{
-		get;
-		private set;
-	}
-
 	public AutoGenValueAttribute(string key, string description)
 	{
-		Key = key;
-		Description = description;
 	}
 }

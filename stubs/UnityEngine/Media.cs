@@ -45,7 +45,7 @@ namespace UnityEngine
 			bools[name] = value;
 		}
 
-		public bool GetBool(string name)
+		private bool GetBool(string name)
 		{
 			return bools.TryGetValue(name, out bool value) && value;
 		}

@@ -126,12 +126,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component
 		{
-			return (T)AddComponent(typeof(T));
-		}
-
-		public Component AddComponent(Type type)
-		{
-			Component c = (Component)Activator.CreateInstance(type);
+			T c = Activator.CreateInstance<T>();
 			c.gameObject = this;
 			components.Add(c);
 			Engine.Toggle(c, false);
