@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public const float FrameTime = 0.02f;
+		private const float FrameTime = 0.02f;
 
 		internal struct Invocation
 		{
@@ -58,18 +58,18 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in scripts.Where(b => !b.started))
 			{
 				b.started = true;
-				Call(b, "Start", null, false);
+				Call(b, "Start");
 			}
 			foreach (MonoBehaviour b in scripts.Where(b => b.Live))
 			{
-				Call(b, "Update", null, false);
+				Call(b, "Update");
 			}
 			foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToList())
 			{
 				invokes.Remove(i);
 				if (i.owner.gameObject.activeInHierarchy)
 				{
-					Call(i.owner, i.method, null, false);
+					Call(i.owner, i.method);
 				}
 			}
 			coroutines.RemoveAll(c => c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy);
@@ -79,7 +79,7 @@ namespace UnityEngine
 			Live<AudioSource>().ForEach(a => a.Step(FrameTime));
 			foreach (MonoBehaviour b in scripts.Where(b => b.Live))
 			{
-				Call(b, "LateUpdate", null, false);
+				Call(b, "LateUpdate");
 			}
 			Input.Clear();
 		}
@@ -107,12 +107,12 @@ namespace UnityEngine
 
 		public static void Pause(bool paused)
 		{
-			Live<MonoBehaviour>().ForEach(b => Call(b, "OnApplicationPause", paused, true));
+			Live<MonoBehaviour>().ForEach(b => Call(b, "OnApplicationPause", paused));
 		}
 
 		public static void Quit()
 		{
-			Live<MonoBehaviour>().ForEach(b => Call(b, "OnApplicationQuit", null, false));
+			Live<MonoBehaviour>().ForEach(b => Call(b, "OnApplicationQuit"));
 		}
 
 		// Any object by name, inactive ones included, as the host's tools see the scene.
@@ -144,22 +144,22 @@ namespace UnityEngine
 				if (!b.awoken)
 				{
 					b.awoken = true;
-					Call(b, "Awake", null, false);
+					Call(b, "Awake");
 				}
 				if (b.Live)
 				{
-					Call(b, "OnEnable", null, false);
+					Call(b, "OnEnable");
 				}
 			}
 			else
 			{
-				Call(b, "OnDisable", null, false);
+				Call(b, "OnDisable");
 			}
 		}
 
 		// Calls a script's method by name, private ones and a base class's included. An exception is
 		// printed and the frame goes on, as in Unity.
-		internal static bool Call(MonoBehaviour target, string name, object arg, bool hasArg)
+		internal static bool Call(MonoBehaviour target, string name, object arg = null)
 		{
 			MethodInfo m = Method(target.GetType(), name);
 			if (m == null)
@@ -173,7 +173,7 @@ namespace UnityEngine
 			}
 			try
 			{
-				m.Invoke(target, ps.Length == 1 ? new[] { hasArg ? arg : null } : null);
+				m.Invoke(target, ps.Length == 1 ? new[] { arg } : null);
 			}
 			catch (TargetInvocationException e)
 			{

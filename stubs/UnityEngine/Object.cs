@@ -56,26 +56,16 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			GameObject go = obj as GameObject;
-			if (go != null)
+			GameObject go = (GameObject)obj;
+			go.SetActive(false);
+			foreach (Transform child in go.transform.children.ToList())
 			{
-				go.SetActive(false);
-				foreach (Transform child in go.transform.children.ToList())
-				{
-					Destroy(child.gameObject);
-				}
-				go.components.ForEach(c => c.destroyed = true);
-				go.destroyed = true;
-				go.transform.parent = null;
-				Engine.objects.Remove(go);
+				Destroy(child.gameObject);
 			}
-			else if (obj is Component c)
-			{
-				bool was = c.Live;
-				c.destroyed = true;
-				Engine.Toggle(c, was);
-				c.gameObject.components.Remove(c);
-			}
+			go.components.ForEach(c => c.destroyed = true);
+			go.destroyed = true;
+			go.transform.parent = null;
+			Engine.objects.Remove(go);
 		}
 
 		public static void DestroyObject(Object obj)
@@ -184,7 +174,7 @@ namespace UnityEngine
 			bool received = false;
 			foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
 			{
-				received |= activeInHierarchy && Engine.Call(b, methodName, value, true);
+				received |= activeInHierarchy && Engine.Call(b, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
@@ -192,6 +182,7 @@ namespace UnityEngine
 			}
 		}
 
+		// A copy of the object itself: the tools that the game copies carry no scripts.
 		internal GameObject Clone()
 		{
 			GameObject copy = new GameObject(name + "(Clone)");
@@ -199,12 +190,6 @@ namespace UnityEngine
 			copy.transform.position = transform.position;
 			copy.transform.localScale = transform.localScale;
 			copy.activeSelf = activeSelf;
-			foreach (Component c in components.Skip(1))
-			{
-				Component clone = c.CloneFor(copy);
-				copy.components.Add(clone);
-				Engine.Toggle(clone, false);
-			}
 			return copy;
 		}
 	}
@@ -234,11 +219,6 @@ namespace UnityEngine
 			get { return !destroyed && gameObject.activeInHierarchy; }
 		}
 
-		public T GetComponent<T>()
-		{
-			return gameObject.GetComponent<T>();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return gameObject.GetComponentInChildren<T>();
@@ -252,17 +232,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			gameObject.SendMessage(methodName, null, options);
-		}
-
-		internal Component CloneFor(GameObject owner)
-		{
-			Component clone = (Component)MemberwiseClone();
-			clone.gameObject = owner;
-			if (clone is MonoBehaviour b)
-			{
-				b.awoken = b.started = false;
-			}
-			return clone;
 		}
 	}
 
