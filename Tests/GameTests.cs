@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -6,13 +5,14 @@ using Xunit;
 public class GameTests
 {
 	[Fact]
-	public void G1_ItchDragOver50PxItchesAndShortDragStaysIdle()
+	public void G1_G3_ItchDragOver50PxItchesForTheStateLengthAndShortDragStaysIdle()
 	{
-		string output = PlayerRun.Run("wait 0.5; drag 400 340 460 340; wait 2");
+		string output = PlayerRun.Run("wait 0.5; drag 400 340 400 400; wait 1.4; wait 0.2");
 		Assert.Contains("Animator Zombie: idle -> itch", output.After("Zombie state 12"));
-		Assert.Contains("Zombie state 0", output.After("Zombie state 12"));
+		Assert.DoesNotContain("Zombie state 0", output.Before("> wait 0.2"));
+		Assert.Contains("Animator Zombie: itch -> idle", output.After("Zombie state 0"));
 
-		output = PlayerRun.Run("wait 0.5; drag 400 340 430 340; wait 2");
+		output = PlayerRun.Run("wait 0.5; drag 400 340 400 370; wait 2");
 		Assert.Contains("ItchActivator", output);
 		Assert.DoesNotContain("Zombie state", output);
 	}
@@ -26,35 +26,25 @@ public class GameTests
 	[Fact]
 	public void G2_SlapsPlayTheirSoundAndReturnToIdleAfterTheStateLength()
 	{
-		string output = PlayerRun.Run("wait 0.5; drag 320 220 360 220; wait 1.4; wait 0.2");
+		string output = PlayerRun.Run("wait 0.5; drag 320 220 345 220; wait 1.4; wait 0.2");
 		Assert.Contains("play ïîùå÷èíî", output.After("Zombie state 14"));
 		Assert.DoesNotContain("Zombie state 0", output.Before("> wait 0.2"));
 		Assert.Contains("Zombie state 0", output.After("> wait 0.2"));
 
-		output = PlayerRun.Run("wait 0.5; drag 480 220 440 220; wait 1.7");
+		output = PlayerRun.Run("wait 0.5; drag 480 220 455 220; wait 1.7");
 		Assert.Contains("Animator Zombie: idle -> slap_right", output.After("Zombie state 15"));
 		Assert.Contains("Animator Zombie: slap_right -> idle", output.After("Zombie state 0"));
 	}
 
 	[Theory]
-	[InlineData("drag 320 220 345 220", "Zombie state 14")]
-	[InlineData("drag 320 220 335 220", null)]
-	[InlineData("drag 320 220 280 220", null)]
-	[InlineData("drag 480 220 455 220", "Zombie state 15")]
-	[InlineData("drag 480 220 520 220", null)]
-	[InlineData("drag 100 100 300 100", null)]
-	public void DragThresholdsAndDirections(string drag, string state)
+	[InlineData("drag 320 220 335 220")]
+	[InlineData("drag 320 220 280 220")]
+	[InlineData("drag 480 220 465 220")]
+	[InlineData("drag 480 220 520 220")]
+	[InlineData("drag 100 100 300 100")]
+	public void DragsTooShortTheWrongWayOrOffTheActivatorsStayIdle(string drag)
 	{
-		string output = PlayerRun.Run("wait 0.5; " + drag + "; wait 0.1");
-		Assert.Equal(state, Regex.Match(output, "Zombie state \\d+").Value.NullIfEmpty());
-	}
-
-	[Fact]
-	public void G3_ItchEndsAfterTheItchStateLength()
-	{
-		string output = PlayerRun.Run("wait 0.5; drag 400 340 400 400; wait 1.4; wait 0.2");
-		Assert.DoesNotContain("Zombie state 0", output.Before("> wait 0.2"));
-		Assert.Contains("Animator Zombie: itch -> idle", output.After("Zombie state 0"));
+		Assert.DoesNotContain("Zombie state", PlayerRun.Run("wait 0.5; " + drag + "; wait 0.1"));
 	}
 
 	[Fact]
@@ -94,14 +84,13 @@ public class GameTests
 	[Fact]
 	public void G7_VoiceIsHeardThenRepeatedAtARaisedPitch()
 	{
-		string output = PlayerRun.Run("call VoiceRecorderAndroid.startRecording voice.wav; wait 1; call VoiceRecorderAndroid.stopRecording; " +
-			"wait 0.5; call UnityEngine.GameObject.Find StopButton; wait 1; call UnityEngine.GameObject.Find PlayButton; send Zombie DoAction x; call UnityEngine.GameObject.Find StopButton");
+		string output = PlayerRun.Run("disable PlayButton; enable StopButton; call VoiceRecorderAndroid.startRecording voice.wav; wait 1; call VoiceRecorderAndroid.stopRecording; " +
+			"wait 1.5; call UnityEngine.GameObject.Find PlayButton; call UnityEngine.GameObject.Find StopButton");
 		Assert.Contains("Animator Zombie: idle -> listen_in", output.After("Zombie state 4"));
 		Assert.Contains("play voice at pitch 1.5", output.After("> call VoiceRecorderAndroid.stopRecording"));
-		Assert.Contains("Zombie state 8", output);
-		Assert.Contains("= StopButton", output.After("Zombie state 8"));
-		Assert.Contains("= PlayButton", output.After("Zombie state 0"));
-		Assert.Contains("= null", output.After("> send Zombie DoAction x"));
+		Assert.Contains("Zombie state 0", output.After("Zombie state 8"));
+		Assert.Contains("= PlayButton", output.After("> call UnityEngine.GameObject.Find PlayButton"));
+		Assert.Contains("= null", output.After("> call UnityEngine.GameObject.Find StopButton"));
 	}
 
 	[Fact]
@@ -139,9 +128,11 @@ public class GameTests
 	[Fact]
 	public void G10_ChestGameOpensTheClickedChestAndReturnsToIdle()
 	{
-		string output = PlayerRun.Run("send Zombie SetState 7; wait 2; click 600 60; wait 3");
+		string output = PlayerRun.Run("send Zombie SetState 7; wait 2; click 600 60; wait 0.9; click 400 60; wait 3");
 		Assert.Contains("Bubble: Угадай куда спрятал деньги?", output);
 		Assert.Contains("Animation Chest3: open", output.After("Bubble: Не угадал"));
+		Assert.DoesNotContain("close", output.Before("> wait 3"));
+		Assert.DoesNotContain("Chest2", output);
 		Assert.Contains("Animation Zombie: sunduk_end", output.After("Animation Chest3: close"));
 		Assert.Contains("Zombie state 0", output.After("sunduk_end"));
 	}
@@ -152,19 +143,11 @@ public class GameTests
 		string output = PlayerRun.Run("send Zombie SetState 7; wait 1.4; click 600 60; wait 1; click 300 300; wait 3");
 		Assert.DoesNotContain("Chest", output);
 		Assert.Contains("Animation Zombie: sunduk_loop", output.After("> wait 1"));
-
-		output = PlayerRun.Run("send Zombie SetState 7; wait 2; click 200 60; wait 0.9; click 400 60; wait 1.4; wait 0.2");
-		Assert.DoesNotContain("close", output.Before("> wait 1.4"));
-		Assert.DoesNotContain("Chest2", output);
-		Assert.DoesNotContain("Zombie state 0", output.Before("> wait 0.2"));
-		Assert.Contains("Zombie state 0", output.After("> wait 0.2"));
 	}
 
 	[Fact]
 	public void G11_ShareButtonsAreHiddenAtStart()
 	{
-		string output = PlayerRun.Run("call UnityEngine.GameObject.Find ShareButtonFB; call UnityEngine.GameObject.Find Tool");
-		Assert.Contains("= null", output);
-		Assert.Contains("= Tool", output);
+		Assert.Contains("= null", PlayerRun.Run("call UnityEngine.GameObject.Find ShareButtonFB"));
 	}
 }

@@ -26,19 +26,17 @@ static class PlayerRun
 		return output;
 	}
 
+	// What is printed before the first place that holds the given text; a missing text fails the test.
 	public static string Before(this string output, string text)
 	{
+		Assert.Contains(text, output);
 		return output.Substring(0, output.IndexOf(text));
 	}
 
-	// The lines printed after the first line that holds the given text.
-	public static string NullIfEmpty(this string s)
-	{
-		return s.Length == 0 ? null : s;
-	}
-
+	// The lines printed after the first line that holds the given text; a missing text fails the test.
 	public static string After(this string output, string text)
 	{
+		Assert.Contains(text, output);
 		return output.Substring(output.IndexOf(text) + text.Length);
 	}
 }

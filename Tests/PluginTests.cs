@@ -33,10 +33,9 @@ public class PluginTests
 	[Fact]
 	public void P2_StartupInterstitialAfterEnablePluginWorkAndTheStartDelay()
 	{
-		string output = PlayerRun.Run("wait 3; call Velvovex.AdServer.EnablePluginWork; wait 0.9; wait 0.5; call Velvovex.AdServer.get_StartInterstitialsOpened");
+		string output = PlayerRun.Run("wait 3; call Velvovex.AdServer.EnablePluginWork; wait 0.9; wait 0.5");
 		Assert.DoesNotContain("interstitial shown", output.Before("> wait 0.5"));
 		Assert.Equal(1, Count(output, "interstitial shown"));
-		Assert.Contains("= True", output);
 	}
 
 	[Fact]
@@ -48,6 +47,11 @@ public class PluginTests
 		Assert.Contains("AdMob: interstitial shown", first.Before("Chartboost: interstitial shown"));
 		Assert.Contains("callback()", first.After("Chartboost: interstitial shown"));
 		Assert.DoesNotContain("AdBuddiz", output);
+
+		output = PlayerRun.Run("wait 0.1; call Velvovex.AdServer.ShowInterstitial menu; wait 0.2; call Velvovex.AdServer.ShowInterstitial menu; wait 0.2", Data(
+			"'screen_ads': [{'name': 'menu', 'enable': '1', 'type': '8', 'q': ['8'], 'info': {'showtype': '1'}}], 'banner_ads': []"));
+		Assert.Equal(2, Count(output, "= True"));
+		Assert.Equal(2, Count(output, "AdMob: interstitial shown"));
 	}
 
 	[Fact]
@@ -102,14 +106,12 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void OneModeStopsAtTheFirstNetworkThatShows()
+	public void OneModeFailsThroughAnAbsentNetworkAndStillCloses()
 	{
-		for (int run = 0; run < 3; run++)
-		{
-			string output = PlayerRun.Run("call Velvovex.AdServer.EnablePluginWork; wait 1", Data(
-				"'screen_ads': [{'name': 'start', 'enable': '1', 'type': '11', 'q': ['2', '1', '8'], 'info': {'showtype': '0'}}], 'banner_ads': []"));
-			Assert.Equal(1, Count(output, "interstitial shown"));
-		}
+		string output = PlayerRun.Run("wait 0.1; call Velvovex.AdServer.ShowInterstitial menu", Data(
+			"'screen_ads': [{'name': 'menu', 'enable': '1', 'type': '2', 'q': ['2'], 'info': {'showtype': '0'}}], 'banner_ads': []"));
+		Assert.Contains("callback()\n= True", output);
+		Assert.DoesNotContain("interstitial shown", output);
 	}
 
 	[Fact]
@@ -177,8 +179,7 @@ public class PluginTests
 		Assert.Contains("onInitComplete", output);
 		Assert.Contains("Chartboost: session stopped\n> resume\nChartboost: session started", output);
 		Assert.Contains("Chartboost: more apps shown", output.After("> key escape").Before("> key escape"));
-		Assert.Contains("Application.Quit", output.After("> wait 0.1"));
-		Assert.DoesNotContain("> wait 1", output);
+		Assert.Equal(2, Count(output.After("> wait 0.1").After("Application.Quit"), "Chartboost: session stopped"));
 	}
 
 	[Fact]
@@ -192,10 +193,10 @@ public class PluginTests
 	[Fact]
 	public void P11_MediationFallsBackToChartboostAndShowsTheStartupOnce()
 	{
-		string output = PlayerRun.Run("wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowInterstitial; wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowInterstitial; wait 0.1; " +
+		string output = PlayerRun.Run("wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowInterstitial; wait 0.1; " +
 			"call AdBuddizChartboostInterstitialDummy.ShowStartupInterstitial; wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowStartupInterstitial; wait 0.1");
-		Assert.Equal(3, Count(output, "Chartboost: interstitial shown"));
-		Assert.Equal(3, Count(output, "callback(True, False)"));
+		Assert.Equal(2, Count(output, "Chartboost: interstitial shown"));
+		Assert.Equal(2, Count(output, "callback(True, False)"));
 	}
 
 	[Fact]

@@ -1,13 +1,11 @@
-// Stand-in for the Countly analytics SDK: keeps the events posted to it and prints them. It sends
-// nothing over the network.
-using System.Collections.Generic;
+// Stand-in for the Countly analytics SDK: prints the events posted to it. It sends nothing over the
+// network.
 using System.Linq;
 using UnityEngine;
 
 public class Countly
 {
 	private static Countly instance;
-	private readonly List<CountlyEvent> events = new List<CountlyEvent>();
 
 	public static Countly Instance
 	{
@@ -28,7 +26,6 @@ public class Countly
 
 	public void PostEvent(CountlyEvent e)
 	{
-		events.Add(e);
 		Debug.Log("Countly: event " + e.Key + " x" + e.Count + " " + string.Join(", ", e.Segmentation.Select(s => s.Key + "=" + s.Value)));
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop: the frame loop that a host program drives (load the scene, run a
 // frame or some seconds of frames, set the input of a frame, pause, quit), and the static services the
-// project calls (Time, Input, Debug, Application, PlayerPrefs, Random, Physics). Not Unity's code.
+// project calls (Time, Input, Debug, Application, PlayerPrefs, Random, Physics), and Android's
+// com.unity3d.player.UnityPlayer, through which a Java plugin sends a script a message. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

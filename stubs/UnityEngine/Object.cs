@@ -264,23 +264,6 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		private bool isEnabled = true;
-
-		public bool enabled
-		{
-			get { return isEnabled; }
-			set
-			{
-				bool was = Live;
-				isEnabled = value;
-				Engine.Toggle(this, was);
-			}
-		}
-
-		internal override bool Live
-		{
-			get { return isEnabled && base.Live; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
