@@ -92,7 +92,7 @@ namespace UnityEngine
 			Engine.objects.Add(this);
 		}
 
-		public bool activeSelf { get; private set; }
+		internal bool activeSelf { get; private set; }
 
 		public bool activeInHierarchy
 		{
@@ -123,7 +123,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>()
+		internal T GetComponent<T>()
 		{
 			return components.OfType<T>().FirstOrDefault();
 		}
@@ -214,7 +214,7 @@ namespace UnityEngine
 			get { return gameObject.animation; }
 		}
 
-		internal virtual bool Live
+		internal bool Live
 		{
 			get { return !destroyed && gameObject.activeInHierarchy; }
 		}
