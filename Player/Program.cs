@@ -196,7 +196,8 @@ public static class Program
 		animator.AddState("sleep_out", 1.5f, "idle");
 		animator.AddTransition("idle", "sleep", true, "sleep_start");
 		animator.AddTransition("sleep_loop", "sleep", false, "sleep_out");
-		Animation animation = zombieObject.AddComponent<Animation>();
+		GameObject modelObject = Add("ZombieModel", 400, 240, 240, 360, 0, zombieObject.transform);
+		Animation animation = modelObject.AddComponent<Animation>();
 		animation.AddClip("dance", 4, true);
 		animation.AddClip("Money", 2);
 		animation.AddClip("sunduk_start", 1.5f);
@@ -207,7 +208,7 @@ public static class Program
 		Add("RightSlapActivator", 480, 220, 60, 120, 10, zombieObject.transform);
 		Zombie zombie = zombieObject.AddComponent<Zombie>();
 		zombie.animator = animator;
-		zombie.model = zombieObject;
+		zombie.model = modelObject;
 		zombie.Tools = new[] { Add("Tool", 700, 60, 40, 40) };
 		zombie.PlayButton = Add("PlayButton", 60, 420, 80, 80);
 		zombie.StopButton = Add("StopButton", 160, 420, 80, 80);

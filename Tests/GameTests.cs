@@ -60,7 +60,7 @@ public class GameTests
 	{
 		string output = PlayerRun.Run("send Zombie DoAction scretch; send Zombie SetState 2; wait 5");
 		Assert.Contains("stop poch", output.After("Zombie state 2"));
-		Assert.Contains("Animation Zombie: dance", output);
+		Assert.Contains("Animation ZombieModel: dance", output);
 		Assert.DoesNotContain("Zombie state 0", output);
 	}
 
@@ -106,7 +106,7 @@ public class GameTests
 	public void G8_MoneyActionSpawnsACopyOfTheTool()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 5; send Zombie DoAction drop; call UnityEngine.GameObject.Find Tool(Clone)");
-		Assert.Contains("Animation Zombie: Money", output);
+		Assert.Contains("Animation ZombieModel: Money", output);
 		Assert.Contains("= Tool(Clone) (UnityEngine.GameObject)", output);
 	}
 
@@ -133,7 +133,7 @@ public class GameTests
 		Assert.Contains("Animation Chest3: open", output.After("Bubble: Не угадал"));
 		Assert.DoesNotContain("close", output.Before("> wait 3"));
 		Assert.DoesNotContain("Chest2", output);
-		Assert.Contains("Animation Zombie: sunduk_end", output.After("Animation Chest3: close"));
+		Assert.Contains("Animation ZombieModel: sunduk_end", output.After("Animation Chest3: close"));
 		Assert.Contains("Zombie state 0", output.After("sunduk_end"));
 	}
 
@@ -142,7 +142,7 @@ public class GameTests
 	{
 		string output = PlayerRun.Run("send Zombie SetState 7; wait 1.4; click 600 60; wait 1; click 300 300; wait 3");
 		Assert.DoesNotContain("Chest", output);
-		Assert.Contains("Animation Zombie: sunduk_loop", output.After("> wait 1"));
+		Assert.Contains("Animation ZombieModel: sunduk_loop", output.After("> wait 1"));
 	}
 
 	[Fact]

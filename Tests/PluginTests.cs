@@ -100,7 +100,7 @@ public class PluginTests
 	public void IntervalInterstitialIsPickedByWeightedChance()
 	{
 		string output = PlayerRun.Run("call Velvovex.AdServer.EnablePluginWork; wait 4.5", Data(
-			"'screen_ads': [{'name': 'interval', 'enable': '1', 'type': '127', 'info': {'interval': '1', 'Chartboost': '0', 'AdBuddiz': '0', 'AdMob': '2'}}], 'banner_ads': []"));
+			"'screen_ads': [{'name': 'interval', 'enable': '1', 'type': '127', 'info': {'interval': '1', 'Chartboost': '0', 'AdBuddiz': '0', 'AdMob': '1.5'}}], 'banner_ads': []"));
 		Assert.Equal(4, Count(output, "AdMob: interstitial shown"));
 		Assert.DoesNotContain("Chartboost: interstitial shown", output);
 	}
@@ -151,7 +151,7 @@ public class PluginTests
 		string output = PlayerRun.Run("wait 0.1; call com.alvolor.adserverunity.AdServerUnityPlugin.install com.example.zombiecat; call com.alvolor.adserverunity.AdServerUnityPlugin.install com.example.zombiedog; " +
 			"call Velvovex.AdServer.getCountAvailableHotlinks; call Velvovex.AdServer.GetHotLinkIcon 1; wait 0.1");
 		Assert.Contains("= 2", output);
-		Assert.Contains("callback(null)", output);
+		Assert.Equal(1, Count(output, "callback(null)"));
 	}
 
 	[Fact]
@@ -206,7 +206,9 @@ public class PluginTests
 		Assert.Contains("AdMob: init", output);
 		Assert.Equal(2, Count(output, "AdMob: interstitial shown"));
 		Assert.Equal(2, Count(output, "callback(True, False)"));
-		Assert.Contains("Error: MoPub. Error init plugin.", PlayerRun.Run("wait 0.1", "AdMobPM.AdUnitID="));
+		output = PlayerRun.Run("wait 0.1; call AdMobDummy.OpenInterstitial", "AdMobPM.AdUnitID=");
+		Assert.Contains("Error: MoPub. Error init plugin.", output);
+		Assert.Contains("callback(False, False)", output.After("> call"));
 	}
 
 	[Fact]

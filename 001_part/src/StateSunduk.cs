@@ -28,9 +28,9 @@ public class StateSunduk : BasicState
 		switch (Phase)
 		{
 			case EPhases.PHASE_IN:
-				if (!target.animation.isPlaying)
+				if (!target.model.animation.isPlaying)
 				{
-					target.animation.CrossFade("sunduk_loop");
+					target.model.animation.CrossFade("sunduk_loop");
 					Phase = EPhases.PHASE_LOOP;
 				}
 				break;
@@ -53,12 +53,12 @@ public class StateSunduk : BasicState
 				if (!chest.animation.isPlaying)
 				{
 					chest.animation.Play("close");
-					target.animation.CrossFade("sunduk_end");
+					target.model.animation.CrossFade("sunduk_end");
 					Phase = EPhases.PHASE_OUT;
 				}
 				break;
 			case EPhases.PHASE_OUT:
-				if (!target.animation.isPlaying)
+				if (!target.model.animation.isPlaying)
 				{
 					return 0;
 				}

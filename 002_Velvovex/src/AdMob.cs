@@ -14,8 +14,7 @@ public static class AdMob {
     /// </summary>
     private static bool IsNotSupportedPlatform {
         get { 
-            return (!Application.isEditor && Application.platform != RuntimePlatform.Android &&
-            Application.platform != RuntimePlatform.IPhonePlayer); 
+            return (!Application.isEditor && Application.platform != RuntimePlatform.Android); 
         }
     }
 

@@ -22,8 +22,8 @@ public class AdMobDummyHelper {
 
     public void OpenInterstitial (Action<bool,bool> onClose)
     {
-        // Without the plugin the callback runs at once with (false, false); a real close or load
-        // failure reports (true, false).
+        // Without the plugin the callback runs at once with (false, false), as does a failure to
+        // show; a real close reports (true, false).
         if (Present) pOpenInterstitial (onClose);
         else if (onClose != null) onClose (false, false);
     }
@@ -34,7 +34,9 @@ public class AdMobDummyHelper {
         eOnClose = onClose;
         AdMobManager.didAdClosedEvent += OnInterstitialClosed;
         AdMobManager.didAdFailToLoadEvent += OnInterstitialFailed;
-        AdMob.ShowInterstitial ();
+        // Before AdMob's init completes a show would be dropped, so it is reported as a failure.
+        if (AdMob.isInited) AdMob.ShowInterstitial ();
+        else OnInterstitialFailed ("not inited");
     }
 
     private void OnInterstitialClosed ()
@@ -60,7 +62,7 @@ public class AdMobDummyHelper {
         {
             var tmpOnClose = eOnClose;
             eOnClose = null;
-            tmpOnClose (true, false);
+            tmpOnClose (false, false);
         }
         Debug.Log ("AdMob error interstitial: " + s);
     }

@@ -14,6 +14,12 @@ public class AudioRecorderEventListener : MonoBehaviour
 		
 	}
 
+	void OnDestroy()
+	{
+		AudioRecorderManager.audioRecorderDidFinish -= audioRecorderDidFinish;
+		AudioRecorderManager.audioRecorderFailed -= audioRecorderFailed;
+	}
+
 	/// <summary>
 	/// Receives the recorded file's path; here it is only logged.
 	/// </summary>

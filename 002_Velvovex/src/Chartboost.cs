@@ -14,7 +14,7 @@ public class Chartboost
 	static Chartboost()
 	{
 		// In the editor this returns early, so _plugin stays null there.
-		if( Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
+		if( Application.platform != RuntimePlatform.Android )
 			return;
 
 		using( var pluginClass = new AndroidJavaClass( "com.exe.ChartboostAndroid" ) )

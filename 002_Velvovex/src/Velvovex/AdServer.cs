@@ -1456,9 +1456,9 @@ namespace Velvovex
 				string path = localIconFilePrefix + LinksProperties.lnk_CurrentHotLink_Bundle(indx) + ".png";
 				if (File.Exists(path))
 				{
-					// file URL built from the local path. In the Windows editor a drive prefix is
-					// added in front.
-					WWW www = new WWW("file://" + (Application.platform == RuntimePlatform.WindowsEditor ? "C:/" : string.Empty) + path);
+					// file URL built from the local path. In the Windows editor the path starts with
+					// its drive letter, so a third slash is added in front of it.
+					WWW www = new WWW("file://" + (Application.platform == RuntimePlatform.WindowsEditor ? "/" : string.Empty) + path);
 					while (!www.isDone)
 					{
 						yield return null;
@@ -1478,6 +1478,8 @@ namespace Velvovex
 					if (onLoadIcon != null)
 					{
 						onLoadIcon(null);
+						// Cleared so the finally below does not call back a second time.
+						onLoadIcon = null;
 					}
 					yield break;
 				}
@@ -2012,18 +2014,18 @@ namespace Velvovex
 			[Obsolete("Use scrAd_Interval_Chance(type)")]
 			public float scrAd_Interval_CB_Chance
 			{
-				get{ return GetParameter("info", "Chartboost", 0); }
+				get{ return GetParameter("info", "Chartboost", 0F); }
 			}
 			
 			[Obsolete("Use scrAd_Interval_Chance(type)")]
 			public float scrAd_Interval_AB_Chance
 			{
-				get{ return GetParameter("info", "AdBuddiz", 0); }
+				get{ return GetParameter("info", "AdBuddiz", 0F); }
 			}
 			
 			public float scrAd_Interval_Chance(AdServerInterstitialType type)
 			{
-				return GetParameter("info", type.ToString(), 0);
+				return GetParameter("info", type.ToString(), 0F);
 			}
 			
 			public int scrAd_TapInterval_interval

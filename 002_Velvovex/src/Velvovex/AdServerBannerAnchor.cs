@@ -56,6 +56,8 @@ namespace Velvovex
             // Before init no registration can have happened, so there is nothing to remove.
             if (AdServer.isInited)
             {
+                // A disabled component keeps its coroutines, so a pending registration is dropped.
+                StopAllCoroutines();
                 unregistred = true;
                 AdServer.AdServerManager.UnregistreBannerAnchor(this);
             }

@@ -56,9 +56,9 @@ namespace Velvovex
 
         static AdServerUtils()
         {
-            // Native plugin is looked up only on device builds; in the Editor or elsewhere
+            // Native plugin is looked up only on Android device builds; in the Editor or elsewhere
             // _AndroidAdServerPlugin stays null.
-            if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
+            if (Application.platform != RuntimePlatform.Android)
                 return;
             if (Application.isEditor)
                 return;
