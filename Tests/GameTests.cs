@@ -1,11 +1,11 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The game's jobs G1-G11, run from the Player, then the rules they rest on.
+// What the game does, run from the Player, then the rules it rests on.
 public class GameTests
 {
 	[Fact]
-	public void G1_G3_ItchDragOver50PxItchesForTheStateLengthAndShortDragStaysIdle()
+	public void ItchDragOver50PxItchesForTheStateLengthAndShortDragStaysIdle()
 	{
 		string output = PlayerRun.Run("wait 0.5; drag 400 340 400 400; wait 1.4; wait 0.2");
 		Assert.Contains("Animator Zombie: idle -> itch", output.After("Zombie state 12"));
@@ -18,13 +18,13 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G1_ScretchActionPlaysPoch()
+	public void ScretchActionPlaysPoch()
 	{
 		Assert.Contains("play poch", PlayerRun.Run("wait 0.5; send Zombie DoAction scretch").After("> send"));
 	}
 
 	[Fact]
-	public void G2_SlapsPlayTheirSoundAndReturnToIdleAfterTheStateLength()
+	public void SlapsPlayTheirSoundAndReturnToIdleAfterTheStateLength()
 	{
 		string output = PlayerRun.Run("wait 0.5; drag 320 220 345 220; wait 1.4; wait 0.2");
 		Assert.Contains("play ïîùå÷èíî", output.After("Zombie state 14"));
@@ -48,7 +48,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G4_RandomActionReturnsToIdle()
+	public void RandomActionReturnsToIdle()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 1; wait 2");
 		Assert.Matches("Animator Zombie: idle -> random2?\\n", output);
@@ -56,7 +56,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G5_DanceStopsTheMusic()
+	public void DanceStopsTheMusic()
 	{
 		string output = PlayerRun.Run("send Zombie DoAction scretch; send Zombie SetState 2; wait 5");
 		Assert.Contains("stop poch", output.After("Zombie state 2"));
@@ -65,7 +65,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G6_JokePlaysAClipUntilItEnds()
+	public void JokePlaysAClipUntilItEnds()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 3; wait 1.9; wait 0.2");
 		Assert.Matches("play ([0-9]|1[0-9]|2[0-4]) at pitch 1", output);
@@ -82,7 +82,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G7_VoiceIsHeardThenRepeatedAtARaisedPitch()
+	public void VoiceIsHeardThenRepeatedAtARaisedPitch()
 	{
 		string output = PlayerRun.Run("disable PlayButton; enable StopButton; call VoiceRecorderAndroid.startRecording voice.wav; wait 1; call VoiceRecorderAndroid.stopRecording; " +
 			"wait 1.5; call UnityEngine.GameObject.Find PlayButton; call UnityEngine.GameObject.Find StopButton");
@@ -94,7 +94,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G7_StopWithoutVoiceListensOutToIdle()
+	public void StopWithoutVoiceListensOutToIdle()
 	{
 		string output = PlayerRun.Run("call VoiceRecorderAndroid.startRecording voice.wav; wait 1; send VoiceRecorderAndroidManager OnStopRecordingVoice x; wait 0.9; wait 0.2");
 		Assert.Contains("Animator Zombie: listen_loop -> listen_out", output);
@@ -103,7 +103,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G8_MoneyActionSpawnsACopyOfTheTool()
+	public void MoneyActionSpawnsACopyOfTheTool()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 5; send Zombie DoAction drop; call UnityEngine.GameObject.Find Tool(Clone)");
 		Assert.Contains("Animation ZombieModel: Money", output);
@@ -111,7 +111,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G9_SleepDreamsUntilAClickWakesIt()
+	public void SleepDreamsUntilAClickWakesIt()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 6; wait 5");
 		Assert.Contains("play sleep_start", output);
@@ -126,7 +126,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G10_ChestGameOpensTheClickedChestAndReturnsToIdle()
+	public void ChestGameOpensTheClickedChestAndReturnsToIdle()
 	{
 		string output = PlayerRun.Run("send Zombie SetState 7; wait 2; click 600 60; wait 0.9; click 400 60; wait 3");
 		Assert.Contains("Bubble: Угадай куда спрятал деньги?", output);
@@ -146,7 +146,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G11_ShareButtonsAreHiddenAtStart()
+	public void ShareButtonsAreHiddenAtStart()
 	{
 		Assert.Contains("= null", PlayerRun.Run("call UnityEngine.GameObject.Find ShareButtonFB"));
 	}

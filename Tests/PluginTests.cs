@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The plugins' jobs P1-P16, run from the Player, then the rules they rest on.
+// What the plugins do, run from the Player, then the rules they rest on.
 public class PluginTests
 {
 	private static int Count(string output, string text)
@@ -22,7 +22,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P1_AdServerInitsFromTheBundledPropertiesOnTheNextFrame()
+	public void AdServerInitsFromTheBundledPropertiesOnTheNextFrame()
 	{
 		string output = PlayerRun.Run("call Velvovex.AdServer.get_isInited; wait 0.02; call Velvovex.AdServer.get_isInited");
 		Assert.Contains("AdServer::Load propertes from local", output);
@@ -31,7 +31,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P2_StartupInterstitialAfterEnablePluginWorkAndTheStartDelay()
+	public void StartupInterstitialAfterEnablePluginWorkAndTheStartDelay()
 	{
 		string output = PlayerRun.Run("wait 3; call Velvovex.AdServer.EnablePluginWork; wait 0.9; wait 0.5");
 		Assert.DoesNotContain("interstitial shown", output.Before("> wait 0.5"));
@@ -39,7 +39,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P3_CustomInterstitialOnEveryThirdCallQueuedByMaskAndOrder()
+	public void CustomInterstitialOnEveryThirdCallQueuedByMaskAndOrder()
 	{
 		string output = PlayerRun.Run("wait 0.1; " + string.Concat(Enumerable.Repeat("call Velvovex.AdServer.ShowInterstitial menu; wait 0.2; ", 4)));
 		Assert.Equal(new[] { "True", "False", "False", "True" }, Regex.Matches(output, "= (\\w+)").Select(m => m.Groups[1].Value));
@@ -55,7 +55,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P3_InterstitialAnchorShowsWhenEnabled()
+	public void InterstitialAnchorShowsWhenEnabled()
 	{
 		Assert.Contains("AdMob: interstitial shown", PlayerRun.Run("wait 0.1; enable InterstitialAnchor; wait 0.2").After("> enable"));
 	}
@@ -72,7 +72,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P4_ExitInterstitialIsShownOnce()
+	public void ExitInterstitialIsShownOnce()
 	{
 		string output = PlayerRun.Run("wait 0.1; call Velvovex.AdServer.OnCloseInterstitial; wait 0.2; call Velvovex.AdServer.OnCloseInterstitial; wait 0.2");
 		Assert.Contains("= False", output.Before("> wait 0.2"));
@@ -81,7 +81,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P5_TimeIntervalInterstitialAfterItsInterval()
+	public void TimeIntervalInterstitialAfterItsInterval()
 	{
 		string output = PlayerRun.Run("call Velvovex.AdServer.EnablePluginWork; wait 59; wait 2");
 		Assert.Equal(1, Count(output.Before("> wait 2"), "interstitial shown"));
@@ -89,7 +89,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P5_TapInterstitialAfterItsCountOfTaps()
+	public void TapInterstitialAfterItsCountOfTaps()
 	{
 		string output = PlayerRun.Run("call Velvovex.AdServer.EnablePluginWork; wait 2; " + string.Concat(Enumerable.Repeat("click 10 10; ", 15)) + "wait 1; click 10 10; wait 0.1");
 		Assert.Equal(1, Count(output.Before("> wait 1"), "interstitial shown"));
@@ -115,7 +115,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P6_BannerFollowsTheTopPriorityAnchor()
+	public void BannerFollowsTheTopPriorityAnchor()
 	{
 		string output = PlayerRun.Run("wait 0.5; enable BannerAnchorTop; wait 0.5; disable BannerAnchorTop; wait 0.1; disable BannerAnchorBottom");
 		Assert.Contains("MoPub: banner shown\nMoPub: banner 0 at 160, 412", output.Before("> enable"));
@@ -132,7 +132,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P7_HotlinksSkipInstalledAppsAndOpenTheirLinks()
+	public void HotlinksSkipInstalledAppsAndOpenTheirLinks()
 	{
 		string data = Directory.CreateTempSubdirectory().FullName;
 		Directory.CreateDirectory(Path.Combine(data, "12d"));
@@ -155,7 +155,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P8_PushesAreScheduledFromStartEveryPeriodForTheirLength()
+	public void PushesAreScheduledFromStartEveryPeriodForTheirLength()
 	{
 		string output = PlayerRun.Run("wait 0.1");
 		Assert.Equal(new[] { "7200", "36000", "64800" }, Regex.Matches(output, "скучает без тебя!' in (\\d+)").Select(m => m.Groups[1].Value));
@@ -166,13 +166,13 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P9_EventsArePostedToCountly()
+	public void EventsArePostedToCountly()
 	{
 		Assert.Contains("Countly: event AdServer x1 Plugin=Init plugin", PlayerRun.Run("wait 0.1"));
 	}
 
 	[Fact]
-	public void P10_ChartboostInitPauseAndBackKey()
+	public void ChartboostInitPauseAndBackKey()
 	{
 		string output = PlayerRun.Run("wait 0.5; pause; resume; key escape; wait 0.1; key escape; wait 1");
 		Assert.Contains("Chartboost: init 000000000000000000000001", output);
@@ -183,7 +183,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P10_ChartboostStartupInterstitialFromTheSecondLaunch()
+	public void ChartboostStartupInterstitialFromTheSecondLaunch()
 	{
 		string data = "Application.persistentDataPath=" + Directory.CreateTempSubdirectory().FullName;
 		Assert.DoesNotContain("interstitial shown", PlayerRun.Run("wait 1", data));
@@ -191,7 +191,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P11_MediationFallsBackToChartboostAndShowsTheStartupOnce()
+	public void MediationFallsBackToChartboostAndShowsTheStartupOnce()
 	{
 		string output = PlayerRun.Run("wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowInterstitial; wait 0.1; " +
 			"call AdBuddizChartboostInterstitialDummy.ShowStartupInterstitial; wait 0.1; call AdBuddizChartboostInterstitialDummy.ShowStartupInterstitial; wait 0.1");
@@ -200,7 +200,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P12_AdMobShowsClosesAndLoadsTheNext()
+	public void AdMobShowsClosesAndLoadsTheNext()
 	{
 		string output = PlayerRun.Run("wait 0.1; call AdMobDummy.OpenInterstitial; wait 0.1; call AdMobDummy.OpenInterstitial; wait 0.1");
 		Assert.Contains("AdMob: init", output);
@@ -212,7 +212,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P13_AndroidRecorderWritesTheRecordedTimeAndReportsIt()
+	public void AndroidRecorderWritesTheRecordedTimeAndReportsIt()
 	{
 		string data = Directory.CreateTempSubdirectory().FullName;
 		string output = PlayerRun.Run("call AudioRecorderAndroid.startRecording rec.wav; wait 1; call AudioRecorderAndroid.pause; wait 1; call AudioRecorderAndroid.unPause; wait 1; " +
@@ -226,7 +226,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P14_VoiceRecorderKeepsItsNoiseSettings()
+	public void VoiceRecorderKeepsItsNoiseSettings()
 	{
 		string output = PlayerRun.Run("call VoiceRecorderAndroid.setNoiseLevel 0.25; call VoiceRecorderAndroid.getNoiseLevel; call VoiceRecorderAndroid.setCountNoiseSamples 7; " +
 			"call VoiceRecorderAndroid.getCountNoiseSamples; call VoiceRecorderAndroid.setElapsedSamplesCount 3; call VoiceRecorderAndroid.getElapsedSamplesCount");
@@ -234,7 +234,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P15_IOSRecorderListenerLogsBothEvents()
+	public void IOSRecorderListenerLogsBothEvents()
 	{
 		string output = PlayerRun.Run("send AudioRecorderManager audioRecorderDidFinishRecording /tmp/a.wav; send AudioRecorderManager audioRecorderFailedRecording denied");
 		Assert.Contains("audioRecorderDidFinish event: /tmp/a.wav", output);
@@ -242,7 +242,7 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void P16_ApiUrlAndReceivedPropertiesCheck()
+	public void ApiUrlAndReceivedPropertiesCheck()
 	{
 		string output = PlayerRun.Run("call Velvovex.AdServerUtils.GetAPIURLForApplication http://localhost 12 False; call Velvovex.AdServerUtils.GetAPIURLForApplication http://localhost 12 True; " +
 			"call Velvovex.AdServerUtils.ParseReceivedPropertiesWithoutErrors {\"app\":{},\"banner_ads\":[],\"screen_ads\":[]} u; " +
