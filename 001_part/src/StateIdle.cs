@@ -8,7 +8,7 @@ public class StateIdle : BasicState
 {
 	private const float TIME_BEFORE_ACTION = 7.0f;
 	private float beforeAction;
-	private float f;
+	private float backgroundRoll;
 	private Vector3 OldMouse;
 	private bool itchClicked;
 	private bool leftSlapClicked;
@@ -20,10 +20,10 @@ public class StateIdle : BasicState
 		MusicController.Instance.StopPlaying();
 		// Roughly one call in five (values above 40 out of 1 to 50) starts the looped background
 		// effect.
-		f = UnityEngine.Random.Range(1.0f, 50.0f);
-		if (f > 40)
+		backgroundRoll = UnityEngine.Random.Range(1.0f, 50.0f);
+		if (backgroundRoll > 40)
 		{
-			Debug.Log("FON!" + f);
+			Debug.Log("FON!" + backgroundRoll);
 			MusicController.Instance.PlayEffectByNameLooped("fon21");
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class StateListening : BasicState
 {
-	private bool flag;
+	private bool listenOutStarted;
 	private float time;
 
 	public StateListening(Zombie target, int id) : base(target, id)
@@ -17,10 +17,11 @@ public class StateListening : BasicState
 		if (target.currentBaseState.IsName("listen_out"))
 		{
 			target.time += Time.deltaTime;
-			flag = true;
+			listenOutStarted = true;
 		}
-		// flag stays true once set, so time is compared against whichever state is current.
-		if (flag && (target.time >= target.currentBaseState.length))
+		// listenOutStarted stays true once set, so time is compared against whichever state is
+		// current.
+		if (listenOutStarted && (target.time >= target.currentBaseState.length))
 		{
 			Debug.Log("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
 			return 0;

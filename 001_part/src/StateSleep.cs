@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class StateSleep : BasicState
 {
-	private bool flag;
-	private bool flag1;
+	private bool sleepOutStarted;
+	private bool dreamStarted;
 
 	public StateSleep(Zombie target, int id) : base(target, id)
 	{
@@ -16,10 +16,10 @@ public class StateSleep : BasicState
 
 	public override int Update()
 	{
-		// flag1 makes the dream loop start only once, on first reaching sleep_loop.
-		if (target.currentBaseState.IsName("sleep_loop") && (flag1 == false))
+		// dreamStarted makes the dream loop start only once, on first reaching sleep_loop.
+		if (target.currentBaseState.IsName("sleep_loop") && (dreamStarted == false))
 		{
-			flag1 = true;
+			dreamStarted = true;
 			MusicController.Instance.PlayEffectByNameLooped("Dream1");
 		}
 
@@ -27,10 +27,10 @@ public class StateSleep : BasicState
 		if (target.currentBaseState.IsName("sleep_out"))
 		{
 			target.time += Time.deltaTime;
-			flag = true;
+			sleepOutStarted = true;
 		}
 
-		if (target.time >= target.currentBaseState.length && flag)
+		if (target.time >= target.currentBaseState.length && sleepOutStarted)
 		{
 			return 0;
 		}
