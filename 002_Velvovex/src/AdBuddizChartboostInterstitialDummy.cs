@@ -56,7 +56,7 @@ public class AdBuddizChartboostInterstitialDummy
 		startupInterstitialShowed = true;
 		// Runs once per process. AdBuddiz is tried first and Chartboost follows whatever AdBuddiz
 		// reports; only Chartboost receives onClose.
-		AdBuddizHelper.OpenInterstitial((b, clicked) =>
+		AdBuddizHelper.OpenInterstitial((shown, clicked) =>
 		{
 			ChartBoostHelper.OpenInterstitial(onClose);
 		});

@@ -302,7 +302,7 @@ namespace Velvovex
 				props = BannersProperties;
 			}
 
-			if (props == null && props == null)
+			if (props == null)
 			{
 				return null;
 			}
@@ -359,13 +359,13 @@ namespace Velvovex
 			// Drives the ad chain. finalOnClose is used as a stack: index 0 always holds the final
 			// close step, and every later entry opens one network. Each call here first records
 			// the result of the network that just finished, then runs the next entry.
-			Action<bool, bool> FinalOnCloseIterator = (b, clicked) =>
+			Action<bool, bool> FinalOnCloseIterator = (shown, clicked) =>
 			{
-				if (!b && isInterstitialOpened)
+				if (!shown && isInterstitialOpened)
 				{
 					AdServerUtils.trackAppEvent(CurrentOpenedInterstitial.ToString(), "Failed to open");
 				}
-				if (b && isInterstitialOpened)
+				if (shown && isInterstitialOpened)
 				{
 					AdServerUtils.trackAppEvent(CurrentOpenedInterstitial.ToString(), "Succes opened");
 				}
@@ -379,7 +379,7 @@ namespace Velvovex
 				// the next network gets its turn. After a failed last network, the pop reaches
 				// index 0 and the chain ends with the final close.
 				if (showType == AdServerShowType.Queue ||
-					!b)
+					!shown)
 				{
 					if (finalOnClose.Count > 0)
 					{
@@ -822,15 +822,15 @@ namespace Velvovex
 								prop.scrAd_Interval_Chance(AdServerInterstitialType.Upsight) +
 								prop.scrAd_Interval_Chance(AdServerInterstitialType.Revmob);
 
-			float rand = UnityEngine.Random.value * totalChance * 1.0f;
+			float rand = UnityEngine.Random.value * totalChance;
 
-			Action<bool, bool> finalOnClose = (b, clicked) =>
+			Action<bool, bool> finalOnClose = (shown, clicked) =>
 			{
-				if (!b && isInterstitialOpened)
+				if (!shown && isInterstitialOpened)
 				{
 					AdServerUtils.trackAppEvent(CurrentOpenedInterstitial.ToString(), "Failed to open");
 				}
-				if (b && isInterstitialOpened)
+				if (shown && isInterstitialOpened)
 				{
 					AdServerUtils.trackAppEvent(CurrentOpenedInterstitial.ToString(), "Succes opened");
 				}
@@ -1846,42 +1846,42 @@ namespace Velvovex
 
 			public string lnk_AndroidHotLink(int indx)
 			{
-				return GetParameter(1, indx, "link", string.Empty);
+				return GetParameter(ANDROID_PLATFORM_ID, indx, "link", string.Empty);
 			}
 			
 			public string lnk_iOSHotLink(int indx)
 			{
-				return GetParameter(2, indx, "link", string.Empty);
+				return GetParameter(IPHONE_PLATFORM_ID, indx, "link", string.Empty);
 			}
 
 			public int lnk_AndroidHotLinkVersion(int indx)
 			{
-				return GetParameter(1, indx, "icon_version", -1);
+				return GetParameter(ANDROID_PLATFORM_ID, indx, "icon_version", -1);
 			}
 
 			public int lnk_iOSHotLinkVersion(int indx)
 			{
-				return GetParameter(2, indx, "icon_version", -1);
+				return GetParameter(IPHONE_PLATFORM_ID, indx, "icon_version", -1);
 			}
 
 			public string lnk_AndroidHotLink_Icon(int indx)
 			{
-				return GetParameter(1, indx, "icon", (string)null);
+				return GetParameter(ANDROID_PLATFORM_ID, indx, "icon", (string)null);
 			}
 			
 			public string lnk_iOSHotLink_Icon(int indx)
 			{
-				return GetParameter(2, indx, "icon", (string)null);
+				return GetParameter(IPHONE_PLATFORM_ID, indx, "icon", (string)null);
 			}
 
 			public string lnk_AndroidHotLink_Bundle(int indx)
 			{
-				return GetParameter(1, indx, "bundle", (string)null);
+				return GetParameter(ANDROID_PLATFORM_ID, indx, "bundle", (string)null);
 			}
 			
 			public string lnk_iOSHotLink_Bundle(int indx)
 			{
-				return GetParameter(2, indx, "bundle", (string)null);
+				return GetParameter(IPHONE_PLATFORM_ID, indx, "bundle", (string)null);
 			}
 			
 			public string lnk_CurrentHotLink(int indx)
@@ -2061,7 +2061,7 @@ namespace Velvovex
 							byte t;
 							if (byte.TryParse((string)list[i], out t))
 							{
-								res.Add((AdServerInterstitialType)((int)t));
+								res.Add((AdServerInterstitialType)t);
 							}
 						}
 					}

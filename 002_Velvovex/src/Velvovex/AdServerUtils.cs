@@ -78,8 +78,7 @@ namespace Velvovex
 
         public static string GetAPIURLForApplication(string address, int appCode, bool dev)
         {
-            int platform = 0;
-            platform = 0;
+            int platform = PLATFORMS_ANDROID;
             if (dev)
             {
                 platform = PLATFORMS_DEV;
